@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ChapterButton : MonoBehaviour {
+
+    public Image image;
+    public int chapter;
+
+    void Awake () {
+        // Sprite updates only on unlock events, so the start state relies on how the scene is set
+        // up.
+        ProgressManager.onNewChapterUnlocked += OnChapterUnlocked;
+    }
+
+    void UpdateSprite() {
+        // An unlocked chapter gets the sprite named chapterButtonLocked and the reverse; both
+        // names stay as they are.
+        image.sprite = ProgressManager.IsChapterUnlocked(chapter) ? SettingsManager.settings.chapterButtonLocked : SettingsManager.settings.chapterButtonUnlocked;
+    }
+
+    void OnChapterUnlocked(int chapter) {
+        if (this.chapter == chapter) {
+            UpdateSprite();
+        }
+    }
+
+    void OnDestroy() {
+        ProgressManager.onNewChapterUnlocked -= OnChapterUnlocked;
+    }
+}

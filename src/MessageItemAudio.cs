@@ -1,0 +1,104 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MessageItemAudio : AMessageItem
+{
+	public Text songNameText;
+
+	public Text timerText;
+
+	public Image playButtonImage;
+
+	private AudioSource audioSource;
+
+	private bool bgMusicWasActive;
+
+	private bool paused;
+
+	/// <summary>
+	/// Starts paused on the shared AI track and records whether background music was playing, so it
+	/// can be swapped back.
+	/// </summary>
+	public void Init(CharacterModel charModel, string _time, string songName)
+	{
+		base.Init(charModel, _time, AMessageItem.MessateItemAlignment.Left, false);
+		this.songNameText.text = songName;
+		this.audioSource = SoundController.Instance.AiTrack()._source;
+		this.paused = false;
+		this.PauseSound();
+		this.bgMusicWasActive = SoundController.Instance.MusicActive();
+		this.UpdateAudioTimer();
+	}
+
+	private void Update()
+	{
+		if (this.audioSource.isPlaying)
+		{
+			this.UpdateAudioTimer();
+		}
+		else if (!this.paused)
+		{
+			// When the clip ends, it rewinds to 0 and stays paused.
+			this.audioSource.Play();
+			this.audioSource.time = 0f;
+			this.UpdateAudioTimer();
+			this.PauseSound();
+		}
+	}
+
+	private void UpdateAudioTimer()
+	{
+		// The format gives whole seconds with a colon, not minutes and seconds, e.g. 75 s shows as
+		// "0:75".
+		this.timerText.text = this.audioSource.time.ToString("0:00") + " / " + this.audioSource.clip.length.ToString("0:00");
+	}
+
+	public void OnPlayPauseButton()
+	{
+		if (this.audioSource.isPlaying)
+		{
+			this.PauseSound();
+		}
+		else
+		{
+			this.PlaySound();
+		}
+	}
+
+	private void PlaySound()
+	{
+		this.paused = false;
+		// SwitchMusic toggles, so Play and Pause must alternate; the paused flag prevents a double
+		// toggle.
+		if (this.bgMusicWasActive)
+		{
+			SoundController.Instance.SwitchMusic();
+		}
+		this.audioSource.UnPause();
+		this.playButtonImage.sprite = SettingsManager.settings.messageItemAudioPauseButton;
+	}
+
+	private void PauseSound()
+	{
+		if (this.paused)
+		{
+			return;
+		}
+		this.paused = true;
+		if (this.bgMusicWasActive)
+		{
+			SoundController.Instance.SwitchMusic();
+		}
+		this.audioSource.Pause();
+		this.playButtonImage.sprite = SettingsManager.settings.messageItemAudioPlayButton;
+	}
+
+	private void OnDisable()
+	{
+		if (this.audioSource != null && this.audioSource.isPlaying)
+		{
+			this.audioSource.time = 0f;
+			this.PauseSound();
+		}
+	}
+}

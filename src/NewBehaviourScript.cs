@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class NewBehaviourScript : MonoBehaviour {
+    /// <summary>
+    /// Static, so the index survives scene loads; it starts at 1 on the first press.
+    /// </summary>
+    static int i=0;
+    void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        if(Input.GetKeyDown(KeyCode.RightArrow))
+        {
+            i++;
+            // Once the index goes past the last scene in the build, LoadScene fails.
+            SceneManager.LoadScene(i);
+        }
+	}
+}
