@@ -570,8 +570,7 @@ public class Block : MonoBehaviour
         }
 
         for (int i = 0; i < block.neighborBlocks.Length; i++) {
-            // Recursion goes through this block's own neighbours, not those of the block argument.
-            TurnOnActiveSticks(neighborBlocks[i], checkArray);
+            TurnOnActiveSticks(block.neighborBlocks[i], checkArray);
         }
     }
 

@@ -13,9 +13,7 @@ public class ChapterButton : MonoBehaviour {
     }
 
     void UpdateSprite() {
-        // An unlocked chapter gets the sprite named chapterButtonLocked and the reverse; both
-        // names stay as they are.
-        image.sprite = ProgressManager.IsChapterUnlocked(chapter) ? SettingsManager.settings.chapterButtonLocked : SettingsManager.settings.chapterButtonUnlocked;
+        image.sprite = ProgressManager.IsChapterUnlocked(chapter) ? SettingsManager.settings.chapterButtonUnlocked : SettingsManager.settings.chapterButtonLocked;
     }
 
     void OnChapterUnlocked(int chapter) {

@@ -21,8 +21,7 @@ public class LogManager : MonoBehaviour
     /// </summary>
     public static LogManager Instance;
     /// <summary>
-    /// The live view keeps one line fewer than this value, because a line is dropped as soon as the
-    /// count reaches it. Example: 10 keeps 9 lines.
+    /// The live view keeps at most this many lines; older ones scroll out.
     /// </summary>
     public int logMaxLinesCount;
 
@@ -119,9 +118,8 @@ public class LogManager : MonoBehaviour
                 string logText = getId() + delayedLog.message + '\n';
                 liveLogQueue.Enqueue(logText);
 
-                // Trims after enqueueing, which is why the visible line count stays below
-                // logMaxLinesCount.
-                if (liveLogQueue.Count >= logMaxLinesCount)
+                // Trims after enqueueing, so at most logMaxLinesCount lines stay visible.
+                if (liveLogQueue.Count > logMaxLinesCount)
                 {
                     liveLogQueue.Dequeue();
                 }

@@ -86,9 +86,8 @@ public class MaskableText : MonoBehaviour
 
     void UpdateText(Vector2 pos)
     {
-        // With fewer than 5 lines nothing is redrawn and the probe text from GetLineHeight stays
-        // shown.
-        if (textLines == null || textLines.Length < 5)
+        // Nothing to draw before the first SetText.
+        if (textLines == null)
             return;
 
         var linesCount = textLines.Length;

@@ -48,9 +48,8 @@ public class MessageItemAudio : AMessageItem
 
 	private void UpdateAudioTimer()
 	{
-		// The format gives whole seconds with a colon, not minutes and seconds, e.g. 75 s shows as
-		// "0:75".
-		this.timerText.text = this.audioSource.time.ToString("0:00") + " / " + this.audioSource.clip.length.ToString("0:00");
+		// Minutes and whole seconds, e.g. 75 s shows as "1:15".
+		this.timerText.text = System.TimeSpan.FromSeconds(this.audioSource.time).ToString("m\\:ss") + " / " + System.TimeSpan.FromSeconds(this.audioSource.clip.length).ToString("m\\:ss");
 	}
 
 	public void OnPlayPauseButton()

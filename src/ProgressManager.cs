@@ -80,9 +80,8 @@ public static class ProgressManager
         if (!IsChapterUnlocked(chapter))
         {
             PlayerPrefsExt.SetInt(PP_CHAPTER_UNLOCKED + chapter, 1);
-            // Unlike DownloadChapter, this raises no event even though onNewChapterUnlocked
-            // exists.
             PlayerPrefsExt.Save();
+            onNewChapterUnlocked(chapter);
         }
     }
 

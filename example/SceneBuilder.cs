@@ -1,0 +1,551 @@
+// The start: plays the Unity editor's part. It builds the settings, the prefabs, the levels and the scene,
+// wires the buttons as the scene would, and gives the art blank placeholders named after their fields.
+using System;
+using System.Reflection;
+using Assets.Pixelation.Scripts;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+
+public class SceneBuilder
+{
+    public const float FrameStep = 0.02f;
+
+    public GameObject scene;
+    public GameObject prefabs;
+    public SettingsScriptableObject settings;
+    public MaskableText notes;
+
+    PrefabsHolderScriptableObject holder;
+    LevelsScriptableObject levels;
+
+    /// <summary>Builds everything under an inactive root, activates it and runs the first frame.</summary>
+    public static SceneBuilder Build(string saveFolder)
+    {
+        PlayerPrefs.Folder = saveFolder;
+        var builder = new SceneBuilder();
+        builder.BuildSettings();
+        builder.BuildPrefabs();
+        builder.BuildLevels();
+        builder.BuildScene();
+        builder.scene.SetActive(true);
+        Engine.Step(FrameStep);
+        builder.notes.SetText(NotesLines);
+        return builder;
+    }
+
+    static readonly string[] NotesLines =
+    {
+        "readme.txt", "", "click NAME   left click on an object, by name or by the text it shows",
+        "rclick NAME  right click", "hover NAME   move the mouse over it", "type TEXT    into the focused input field",
+        "key KEYCODE  press and release a key", "wait SECONDS let the game run", "show         what is on screen"
+    };
+
+    void BuildSettings()
+    {
+        settings = ScriptableObject.CreateInstance<SettingsScriptableObject>();
+        foreach (FieldInfo field in typeof(SettingsScriptableObject).GetFields())
+        {
+            if (field.FieldType == typeof(Sprite)) field.SetValue(settings, new Sprite { name = field.Name });
+        }
+        foreach (SettingsScriptableObject.CharacterAvatar avatar in settings.characterAvatars) avatar.avatar = new Sprite { name = avatar.key };
+        levels = ScriptableObject.CreateInstance<LevelsScriptableObject>();
+        holder = ScriptableObject.CreateInstance<PrefabsHolderScriptableObject>();
+        holder.messageItemPrefabsContainer = new PrefabsHolderScriptableObject.MessageItemPrefabsContainer();
+
+        // Awake: its statics are there for the level editing below.
+        var go = new GameObject("Settings");
+        go.SetActive(false);
+        var manager = go.AddComponent<SettingsManager>();
+        manager.settingsAsset = settings;
+        manager.levelsAsset = levels;
+        manager.prefabsHolderAsset = holder;
+        go.SetActive(true);
+    }
+
+    static GameObject Make(string name, Transform parent, bool ui = true)
+    {
+        var go = new GameObject(name);
+        if (ui) go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static RectTransform Stretch(GameObject go)
+    {
+        var rect = (RectTransform)go.transform;
+        rect.anchorMin = Vector2.zero;
+        rect.anchorMax = Vector2.one;
+        rect.sizeDelta = Vector2.zero;
+        return rect;
+    }
+
+    static Text Label(string name, Transform parent, string text)
+    {
+        Text label = Make(name, parent).AddComponent<Text>();
+        label.text = text;
+        return label;
+    }
+
+    static Button MakeButton(string name, Transform parent, string label, UnityEngine.Object target, string method, object argument = null)
+    {
+        GameObject go = Make(name, parent);
+        go.AddComponent<Image>();
+        var button = go.AddComponent<Button>();
+        if (label != null) Label("Text", go.transform, label);
+        if (argument == null) button.onClick.AddPersistentListener(target, method);
+        else button.onClick.AddPersistentListener(target, method, argument);
+        return button;
+    }
+
+    /// <summary>A scroll view whose content hangs from the viewport's top edge.</summary>
+    static ScrollRect ScrollView(Transform parent, float viewportHeight = 0)
+    {
+        GameObject go = Make("Scroll", parent);
+        Stretch(go);
+        var scroll = go.AddComponent<ScrollRect>();
+        scroll.viewport = Stretch(Make("Viewport", go.transform));
+        if (viewportHeight > 0)
+        {
+            scroll.viewport.anchorMin = scroll.viewport.anchorMax = new Vector2(0.5f, 0.5f);
+            scroll.viewport.sizeDelta = new Vector2(600, viewportHeight);
+        }
+        scroll.content = (RectTransform)Make("Content", scroll.viewport).transform;
+        scroll.content.anchorMin = new Vector2(0, 1);
+        scroll.content.anchorMax = Vector2.one;
+        scroll.content.pivot = new Vector2(0.5f, 1);
+        scroll.content.sizeDelta = Vector2.zero;
+        return scroll;
+    }
+
+    static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>The private serialized colour items of a message item, set as the inspector would.</summary>
+    static void ColorItems(AMessageItem item, Image userImageBg, Image userImage, Image bgImage, params Text[] texts)
+    {
+        FieldInfo field = typeof(AMessageItem).GetField("messageColorItems", BindingFlags.Instance | BindingFlags.NonPublic);
+        object colors = Activator.CreateInstance(field.FieldType, true);
+        SetField(colors, "userImageBg", userImageBg);
+        SetField(colors, "userImage", userImage);
+        SetField(colors, "bgImage", bgImage);
+        SetField(colors, "texts", texts);
+        field.SetValue(item, colors);
+    }
+
+    void BuildPrefabs()
+    {
+        prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        Transform p = prefabs.transform;
+
+        GameObject window = Make("Window", p);
+        var baseWindow = window.AddComponent<BaseWindow>();
+        window.AddComponent<Image>();
+        baseWindow.canvasGroup = window.AddComponent<CanvasGroup>();
+        baseWindow.titleText = Label("Title", window.transform, string.Empty);
+        baseWindow.contentRectTransform = Stretch(Make("WindowContent", window.transform));
+        MakeButton("Close", window.transform, "x", baseWindow, "Close");
+        holder.baseWindowPrefab = window;
+
+        GameObject log = Make("Log", p);
+        Stretch(log);
+        var logContent = log.AddComponent<LogContent>();
+        logContent.scrollRect = ScrollView(log.transform);
+        logContent.logText = Label("LogText", logContent.scrollRect.content, string.Empty);
+        holder.logContentPrefab = log;
+
+        GameObject reader = Make("ChatReader", p);
+        Stretch(reader);
+        ChatHolder(reader.AddComponent<NotLiveChatReaderContent>());
+        holder.notLiveChatReaderContentPrefab = reader;
+
+        GameObject live = Make("LiveChat", p);
+        Stretch(live);
+        var liveChat = live.AddComponent<LiveChatReaderContent>();
+        liveChat.contactsHolder = (RectTransform)Make("Contacts", live.transform).transform;
+        liveChat.contactsHolder.gameObject.AddComponent<VerticalLayoutGroup>();
+        ChatHolder(liveChat);
+        liveChat.inactiveImage = Make("Inactive", live.transform).AddComponent<Image>();
+        liveChat.outMessageText = Label("OutMessage", live.transform, string.Empty);
+        liveChat.contactWhiteColor = settings.lightColor;
+        liveChat.contactBlackColor = settings.darkColor;
+        MakeButton("Send", live.transform, ScriptLocalization.BUTTONS.SEND, liveChat, "OnSendMessageButtonPress");
+        holder.liveChatReaderContentPrefab = live;
+
+        GameObject folder = Make("Folder", p);
+        Stretch(folder);
+        var folderContent = folder.AddComponent<FolderContent>();
+        folderContent.content = (RectTransform)Make("Content", folder.transform).transform;
+        folderContent.layoutGroup = folderContent.content.gameObject.AddComponent<VerticalLayoutGroup>();
+        holder.folderContentPrefab = folder;
+
+        GameObject code = Make("CodeInput", p);
+        Stretch(code);
+        var codeInput = code.AddComponent<ChapterCodeInputContent>();
+        codeInput.inputsHolder = (RectTransform)Make("Inputs", code.transform).transform;
+        codeInput.inputsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
+        codeInput.mainInputField = Make("Code", codeInput.inputsHolder).AddComponent<InputField>();
+        codeInput.mainInputField.characterLimit = 2;
+        MakeButton("Unlock", code.transform, ScriptLocalization.BUTTONS.UNLOCK, codeInput, "OnUnlockButton");
+        holder.chapterCodeInputContentPrefab = code;
+
+        GameObject levelButton = Make("LevelButton", p);
+        var levelButtonImage = levelButton.AddComponent<Image>();
+        var button = levelButton.AddComponent<LevelButton>();
+        button.buttonImage = levelButtonImage;
+        button.buttonText = Label("Name", levelButton.transform, string.Empty);
+        holder.levelButtonPrefab = levelButton;
+
+        GameObject dropdown = Make("Dropdown", p);
+        var levelButtonDropdown = dropdown.AddComponent<LevelButtonDropdown>();
+        dropdown.AddComponent<VerticalLayoutGroup>();
+        levelButtonDropdown.openButton = MakeButton("Open", dropdown.transform, ScriptLocalization.BUTTONS.OPEN, levelButtonDropdown, "OnOpenButton");
+        levelButtonDropdown.decryptButton = MakeButton("Decrypt", dropdown.transform, ScriptLocalization.BUTTONS.DECRYPT, levelButtonDropdown, "OnDecryptButton");
+        holder.dropdownPrefab = dropdown;
+
+        GameObject chapterButton = Make("ChapterButton", p);
+        var chapterButtonImage = chapterButton.AddComponent<Image>();
+        chapterButton.AddComponent<Button>();
+        chapterButton.AddComponent<ChapterButton>().image = chapterButtonImage;
+        chapterButtonImage.sprite = settings.chapterButtonLocked;
+        holder.chapterButtonPrefab = chapterButton;
+
+        holder.dialogueButtonPrefab = Make("DialogueButton", p);
+        holder.dialogueButtonPrefab.AddComponent<Image>();
+        holder.dialogueButtonPrefab.AddComponent<Button>();
+
+        BuildMessageItems(p, holder.messageItemPrefabsContainer);
+    }
+
+    static void ChatHolder(AChatReaderContent content)
+    {
+        content.scrollRect = ScrollView(content.transform);
+        content.messagesHolder = content.scrollRect.content;
+        content.messagesHolderLayout = content.messagesHolder.gameObject.AddComponent<VerticalLayoutGroup>();
+    }
+
+    void BuildMessageItems(Transform p, PrefabsHolderScriptableObject.MessageItemPrefabsContainer items)
+    {
+        items.dateItemPrefab = Make("DateItem", p);
+        Label("Date", items.dateItemPrefab.transform, string.Empty);
+
+        items.contactsTextPrefab = Make("Contact", p);
+        items.contactsTextPrefab.AddComponent<Image>();
+        items.contactsTextPrefab.AddComponent<Button>();
+        Label("Name", items.contactsTextPrefab.transform, string.Empty);
+
+        GameObject text = Make("MessageText", p);
+        var messageItemText = text.AddComponent<MessageItemText>();
+        messageItemText.messageHLayoutGroup = text.AddComponent<HorizontalLayoutGroup>();
+        var avatar = Make("Avatar", text.transform).AddComponent<Image>();
+        messageItemText.imageBlock = avatar.gameObject;
+        messageItemText.userImage = Make("Picture", avatar.transform).AddComponent<Image>();
+        GameObject container = Make("TextContainer", text.transform);
+        messageItemText.textMessageContainerLayout = container.AddComponent<VerticalLayoutGroup>();
+        var bubble = container.AddComponent<Image>();
+        messageItemText.userName = Label("UserName", container.transform, string.Empty);
+        messageItemText.messageText = Label("Message", container.transform, string.Empty);
+        messageItemText.messageTime = Label("Time", container.transform, string.Empty);
+        ColorItems(messageItemText, avatar, messageItemText.userImage, bubble, messageItemText.userName, messageItemText.messageText, messageItemText.messageTime);
+        items.messageItemTextPrefab = text;
+
+        GameObject download = Make("Download", p);
+        var messageItemDownload = download.AddComponent<MessageItemDownload>();
+        MessageHeader(messageItemDownload);
+        messageItemDownload.filenameText = Label("FileName", download.transform, string.Empty);
+        messageItemDownload.progressImages = new Image[4];
+        for (int i = 0; i < 4; i++) messageItemDownload.progressImages[i] = Make("Progress" + i, download.transform).AddComponent<Image>();
+        items.messageDownloadItemPrefab = download;
+
+        GameObject audio = Make("Audio", p);
+        var messageItemAudio = audio.AddComponent<MessageItemAudio>();
+        MessageHeader(messageItemAudio);
+        messageItemAudio.songNameText = Label("SongName", audio.transform, string.Empty);
+        messageItemAudio.timerText = Label("Timer", audio.transform, string.Empty);
+        messageItemAudio.playButtonImage = MakeButton("Play", audio.transform, null, messageItemAudio, "OnPlayPauseButton").GetComponent<Image>();
+        items.messageAudioItemPrefab = audio;
+
+        GameObject image = Make("Image", p);
+        var messageItemImage = image.AddComponent<MessageItemImage>();
+        MessageHeader(messageItemImage);
+        messageItemImage.imageNameText = Label("ImageName", image.transform, string.Empty);
+        items.messageImageItemPrefab = image;
+    }
+
+    static void MessageHeader(AMessageItem item)
+    {
+        var avatar = Make("Avatar", item.transform).AddComponent<Image>();
+        item.userImage = Make("Picture", avatar.transform).AddComponent<Image>();
+        item.userName = Label("UserName", item.transform, string.Empty);
+        item.messageTime = Label("Time", item.transform, string.Empty);
+        ColorItems(item, avatar, item.userImage, item.gameObject.AddComponent<Image>(), item.userName, item.messageTime);
+    }
+
+    /// <summary>The levels, made with Block's own editing calls as the level editor would.</summary>
+    void BuildLevels()
+    {
+        // A numbered square and two dots: left-click both dots.
+        GameObject first = BuildLevel("level_1_0", "file_1_0.txt", "7F-3A", 3, 1, b =>
+        {
+            b[0, 0].SetType(1, false);
+            b[0, 0].SetNumber(2);
+            b[1, 0].SetType(0, false);
+            b[2, 0].SetType(0, true);
+        });
+        // A numbered circle seeing through a transparent tile to a chain, which turns down to a rotating tile
+        // whose only stick faces left: right-click the chain and the rotating tile, and turn it once.
+        GameObject second = BuildLevel("level_1_1", "file_1_1.txt", "C9", 3, 2, b =>
+        {
+            b[0, 0].SetType(2, false);
+            b[0, 0].SetNumber(2);
+            b[1, 0].SetType(5, false);
+            b[2, 0].SetType(0, false);
+            b[2, 0].SwitchChain();
+            b[1, 1].SetType(0, false);
+            b[2, 1].SetType(0, false);
+            b[2, 1].SwitchRotate();
+            b[0, 0].TurnOnAllActiveDirections();
+            b[2, 1].SwitchDirection(0);
+        });
+        // A numbered circle and one dot: right-click it.
+        GameObject third = BuildLevel("level_2_0", "file_2_0.txt", "E2-D4", 2, 1, b =>
+        {
+            b[0, 0].SetType(2, false);
+            b[0, 0].SetNumber(1);
+            b[1, 0].SetType(0, true);
+        });
+        levels.SetNewLevels(new[] { first, second, third });
+    }
+
+    GameObject BuildLevel(string name, string displayName, string key, int width, int height, Action<Block[,]> edit)
+    {
+        GameObject level = Make(name, prefabs.transform, false);
+        var controller = level.AddComponent<LevelController>();
+        controller.displayName = displayName;
+        controller.decryptionKey = key;
+        var blocks = new Block[width, height];
+        for (int y = 0; y < height; y++)
+        {
+            for (int x = 0; x < width; x++) blocks[x, y] = BuildBlock(level.transform, x, y);
+        }
+        for (int y = 0; y < height; y++)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                // Directions 0 up, 1 right, 2 down, 3 left: opposite sides two apart.
+                blocks[x, y].neighborBlocks = new[]
+                {
+                    y > 0 ? blocks[x, y - 1] : null, x < width - 1 ? blocks[x + 1, y] : null,
+                    y < height - 1 ? blocks[x, y + 1] : null, x > 0 ? blocks[x - 1, y] : null
+                };
+            }
+        }
+        edit(blocks);
+        foreach (Block block in blocks) if (!block.turnedOn) block.TurnOff();
+        return level;
+    }
+
+    static Block BuildBlock(Transform level, int x, int y)
+    {
+        GameObject go = Make("tile_" + x + "_" + y, level, false);
+        go.transform.localPosition = new Vector3(x * 2, -y * 2, 0);
+        var block = go.AddComponent<Block>();
+        go.AddComponent<Animator>();
+        GameObject body = Make("Body", go.transform, false);
+        var blockBody = body.AddComponent<BlockBody>();
+        block.blockBody = blockBody;
+        blockBody.baseGO = Make("Base", body.transform, false);
+        blockBody.emptyGO = Make("Empty", body.transform, false);
+        blockBody.transparentGO = Make("Transparent", body.transform, false);
+        blockBody.rotateClickGO = Make("rotate_" + x + "_" + y, body.transform, false);
+        blockBody.rotateClickGO.AddComponent<BlockRotateClick>().block = block;
+        blockBody.up = Sprite("up", blockBody.baseGO);
+        blockBody.rotateIcon = Sprite("rotateIcon", blockBody.baseGO);
+        blockBody.chainIcon = Sprite("chainIcon", blockBody.baseGO);
+        blockBody.predefined = Sprite("predefined", blockBody.baseGO);
+        blockBody.dot = Sprite("dot", blockBody.emptyGO);
+        blockBody.dotRotate = Sprite("dotRotate", blockBody.emptyGO);
+        blockBody.dotChain = Sprite("dotChain", blockBody.emptyGO);
+        blockBody.transparentBorder = Sprite("transparentBorder", blockBody.transparentGO);
+        blockBody.transparentIcon = Sprite("transparentIcon", blockBody.transparentGO);
+        block.currentNumberLabel = Make("CurrentNumber", go.transform, false).AddComponent<TextMesh>();
+        block.numberLabel = Make("Number", go.transform, false).AddComponent<TextMesh>();
+        block.currentNumberLabel.gameObject.SetActive(false);
+        block.numberLabel.gameObject.SetActive(false);
+        GameObject sticks = Make("Sticks", go.transform, false);
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject stick = Make("stick_" + i, sticks.transform, false);
+            block.sticks.Add(new Stick { body = stick.AddComponent<SpriteRenderer>(), animator = stick.AddComponent<Animator>() });
+            stick.SetActive(false);
+        }
+        return block;
+    }
+
+    static SpriteRenderer Sprite(string name, GameObject parent)
+    {
+        return Make(name, parent.transform, false).AddComponent<SpriteRenderer>();
+    }
+
+    void BuildScene()
+    {
+        scene = new GameObject("Scene");
+        scene.SetActive(false);
+        Transform s = scene.transform;
+
+        GameObject cameraObject = Make("Main Camera", s, false);
+        var camera = cameraObject.AddComponent<Camera>();
+        cameraObject.AddComponent<Animator>();
+        var cameraController = cameraObject.AddComponent<CameraController>();
+        var colorSwitch = cameraObject.AddComponent<CameraFilterPack_Color_Switching>();
+        var sepia = cameraObject.AddComponent<CameraFilterPack_Color_Switching>();
+        sepia.Color = 1;
+        var pixelation = cameraObject.AddComponent<Pixelation>();
+        cameraObject.AddComponent<CameraFilterPack_FX_Glitch4>().enabled = false;
+        cameraObject.AddComponent<CameraFilterPack_TV_CompressionFX>().enabled = false;
+        cameraObject.AddComponent<VignetteAndChromaticAberration>().enabled = false;
+        cameraObject.AddComponent<CameraColorRandom>();
+        cameraController.VFXs = new MonoBehaviour[] { colorSwitch, pixelation };
+        cameraController.sepiaFX = sepia;
+
+        GameObject managers = Make("Managers", s, false);
+        BuildSounds(managers.AddComponent<SoundController>());
+        var logManager = managers.AddComponent<LogManager>();
+        logManager.logMaxLinesCount = 20;
+        var languageManager = managers.AddComponent<LanguageManager>();
+        managers.AddComponent<SteamAchievmentsManager>();
+        managers.AddComponent<ScreenshotTaker>();
+        managers.AddComponent<NewBehaviourScript>();
+        Make("Levels", s, false).AddComponent<LevelLoader>();
+        var edge = Make("Edge", s, false).AddComponent<Anchored>();
+        edge.x = -1;
+        edge.c = camera;
+
+        GameObject canvasObject = Make("Canvas", s);
+        ((RectTransform)canvasObject.transform).sizeDelta = new Vector2(1920, 1080);
+        var windows = canvasObject.AddComponent<WindowsManager>();
+        windows.mainCanvas = canvasObject.AddComponent<Canvas>();
+        Transform canvas = canvasObject.transform;
+
+        GameObject desktop = Make("Desktop", canvas);
+        windows.desktopTransform = Stretch(desktop);
+        GameObject logo = MakeButton("LogLogo", desktop.transform, null, windows, "ShowLog").gameObject;
+        windows.logLogoTransform = (RectTransform)logo.transform;
+        GameObject topPanel = Make("TopPanel", desktop.transform);
+        var panel = topPanel.AddComponent<DesktopTopPanel>();
+        MakeButton("ChatButton", topPanel.transform, ScriptLocalization.BUTTONS.CHAT, panel, "OnChatButton");
+        MakeButton("VfxButton", topPanel.transform, ScriptLocalization.BUTTONS.VFX, panel, "OnVFXButton");
+        MakeButton("ExitButton", topPanel.transform, ScriptLocalization.BUTTONS.EXIT, panel, "OnExitButton");
+        Make("Clock", topPanel.transform).AddComponent<ClockController>();
+        for (int chapter = 1; chapter <= settings.chapterPasswords.Length; chapter++)
+        {
+            var chapterButton = UnityEngine.Object.Instantiate(holder.chapterButtonPrefab, desktop.transform);
+            chapterButton.name = "Chapter" + chapter;
+            chapterButton.GetComponent<ChapterButton>().chapter = chapter;
+            chapterButton.GetComponent<Button>().onClick.AddPersistentListener(windows, "TryOpenChapterFolder", chapter);
+        }
+        BuildNotes(desktop.transform);
+        windows.windowsContainer = Stretch(Make("Windows", desktop.transform));
+
+        var liveLog = Label("LiveLog", canvas, string.Empty);
+        liveLog.enabled = false;
+        logManager.logLiveText = liveLog;
+
+        GameObject levelView = Make("LevelView", canvas);
+        Stretch(levelView);
+        GameObject levelViewContent = Make("LevelViewContent", levelView.transform);
+        windows.levelViewTransform = Stretch(levelViewContent);
+        levelView.AddComponent<LevelView>().viewObject = levelViewContent;
+        levelViewContent.SetActive(false);
+        LevelLoader loader = s.Find("Levels").GetComponent<LevelLoader>();
+        MakeButton("CloseLevelButton", levelViewContent.transform, ScriptLocalization.BUTTONS.EXIT, loader, "CloseLevelApp");
+        MakeButton("ReloadButton", levelViewContent.transform, ScriptLocalization.BUTTONS.RELOAD, loader, "Reload");
+
+        GameObject loading = Make("Loading", canvas);
+        Stretch(loading);
+        var loadingView = loading.AddComponent<LoadingView>();
+        loadingView.loadDurationMin = 2;
+        loadingView.loadDurationMax = 4;
+        loadingView.progressImages = new Image[4];
+        for (int i = 0; i < 4; i++) loadingView.progressImages[i] = Make("Progress" + i, loading.transform).AddComponent<Image>();
+        Make("Spinner", loading.transform).AddComponent<Rotator>();
+
+        BuildLogin(canvas, languageManager);
+
+        GameObject credits = Make("Credits", canvas);
+        Stretch(credits);
+        windows.creditsScreen = credits.AddComponent<CreditsScreen>();
+        Label("CreditsText", credits.transform, "credits");
+        credits.SetActive(false);
+    }
+
+    /// <summary>A sound each: a source with a blank clip named after the field, and its AudioSourceExt.</summary>
+    static void BuildSounds(SoundController sounds)
+    {
+        foreach (FieldInfo field in typeof(SoundController).GetFields())
+        {
+            if (field.FieldType != typeof(AudioSourceExt)) continue;
+            GameObject go = Make(field.Name, sounds.transform, false);
+            var source = go.AddComponent<AudioSource>();
+            float length = field.Name == "aiTrack" ? 75 : field.Name == "music" ? 120 : 0.5f;
+            source.clip = AudioClip.Create(field.Name, (int)(length * 44100), 1, 44100, false);
+            source.loop = field.Name == "music";
+            var ext = go.AddComponent<AudioSourceExt>();
+            if (field.Name.StartsWith("keyboard") || field.Name.EndsWith("TileClick"))
+            {
+                ext.maxPositiveOffset = 0.1f;
+                ext.maxNegativeOffset = 0.1f;
+            }
+            field.SetValue(sounds, ext);
+        }
+        sounds.music.gameObject.AddComponent<AudioFader>();
+        var fade = sounds.transition.gameObject.AddComponent<AudioFadeOutIn>();
+        fade.fadeOutDuration = 0.1f;
+        fade.fadeInDuration = 0.1f;
+    }
+
+    void BuildNotes(Transform desktop)
+    {
+        GameObject notesObject = Make("Notes", desktop);
+        ScrollRect scroll = ScrollView(notesObject.transform, 490);
+        GameObject content = scroll.content.gameObject;
+        content.name = "NotesText";
+        scroll.content.anchorMin = Vector2.zero;
+        notes = content.AddComponent<MaskableText>();
+        notes.displayText = content.AddComponent<Text>();
+        notes.scrollRect = scroll;
+    }
+
+    static void BuildLogin(Transform canvas, LanguageManager languageManager)
+    {
+        GameObject login = Make("Login", canvas);
+        Stretch(login);
+        var loginController = login.AddComponent<LoginController>();
+        GameObject loginView = Make("LoginView", login.transform);
+        Label("LoginLabel", loginView.transform, ScriptLocalization.LABELS.LOGIN + ": james");
+        Label("PasswordLabel", loginView.transform, ScriptLocalization.LABELS.PASSWORD + ": ********");
+        MakeButton("LoginButton", loginView.transform, ScriptLocalization.BUTTONS.LOGIN, loginController, "OnLoginButton");
+        MakeButton("LanguageButton", loginView.transform, ScriptLocalization.BUTTONS.LANGUAGE, loginController, "OnLanguageButton");
+        loginView.SetActive(false);
+        loginController.loginView = loginView;
+
+        GameObject languageView = Make("LanguageView", login.transform);
+        var group = languageView.AddComponent<ToggleGroup>();
+        foreach (SystemLanguage language in new[] { SystemLanguage.English, SystemLanguage.Russian })
+        {
+            GameObject go = Make(language.ToString(), languageView.transform);
+            var toggle = go.AddComponent<LanguageToggle>();
+            toggle.background = go.AddComponent<Image>();
+            toggle.text = Label("Text", go.transform, language.ToString());
+            toggle.language = language;
+            toggle.group = group;
+            toggle.onLanguageSelect.AddPersistentListener(languageManager, "OnLanguageSelect");
+        }
+        languageView.SetActive(false);
+        loginController.languageView = languageView;
+    }
+}
