@@ -24,7 +24,7 @@ namespace Steamworks
 
     public static class SteamUserStats
     {
-        private static readonly HashSet<string> achieved = new HashSet<string>();
+        private static HashSet<string> achieved = new HashSet<string>();
 
         public static bool SetAchievement(string pchName)
         {
