@@ -16,7 +16,6 @@ public class LoginController : MonoBehaviour
 
     void Awake()
     {
-        JamesLogedIn = false;
         LoadingView.onLoadingComplete += OnLoadingComplete;
     }
 
