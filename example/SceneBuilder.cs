@@ -10,7 +10,9 @@ using UnityStandardAssets.ImageEffects;
 
 public class SceneBuilder
 {
-    public const float FrameStep = 0.02f;
+    /// <summary>A little under 60 frames a second: a step that divides half a second exactly would leave the clock's
+    /// half-second ticks to float rounding.</summary>
+    public const float FrameStep = 0.017f;
 
     public GameObject scene;
     public GameObject prefabs;
@@ -151,47 +153,37 @@ public class SceneBuilder
         MakeButton("Close", window.transform, "x", baseWindow, "Close");
         holder.baseWindowPrefab = window;
 
-        GameObject log = Make("Log", p);
-        Stretch(log);
-        var logContent = log.AddComponent<LogContent>();
-        logContent.scrollRect = ScrollView(log.transform);
+        var logContent = Content<LogContent>("Log");
+        logContent.scrollRect = ScrollView(logContent.transform);
         logContent.logText = Label("LogText", logContent.scrollRect.content, string.Empty);
-        holder.logContentPrefab = log;
+        holder.logContentPrefab = logContent.gameObject;
 
-        GameObject reader = Make("ChatReader", p);
-        Stretch(reader);
-        ChatHolder(reader.AddComponent<NotLiveChatReaderContent>());
-        holder.notLiveChatReaderContentPrefab = reader;
+        holder.notLiveChatReaderContentPrefab = ChatHolder(Content<NotLiveChatReaderContent>("ChatReader"));
 
-        GameObject live = Make("LiveChat", p);
-        Stretch(live);
-        var liveChat = live.AddComponent<LiveChatReaderContent>();
-        liveChat.contactsHolder = (RectTransform)Make("Contacts", live.transform).transform;
+        var liveChat = Content<LiveChatReaderContent>("LiveChat");
+        Transform live = liveChat.transform;
+        liveChat.contactsHolder = (RectTransform)Make("Contacts", live).transform;
         liveChat.contactsHolder.gameObject.AddComponent<VerticalLayoutGroup>();
         ChatHolder(liveChat);
-        liveChat.inactiveImage = Make("Inactive", live.transform).AddComponent<Image>();
-        liveChat.outMessageText = Label("OutMessage", live.transform, string.Empty);
+        liveChat.inactiveImage = Make("Inactive", live).AddComponent<Image>();
+        liveChat.outMessageText = Label("OutMessage", live, string.Empty);
         liveChat.contactWhiteColor = settings.lightColor;
         liveChat.contactBlackColor = settings.darkColor;
-        MakeButton("Send", live.transform, ScriptLocalization.BUTTONS.SEND, liveChat, "OnSendMessageButtonPress");
-        holder.liveChatReaderContentPrefab = live;
+        MakeButton("Send", live, ScriptLocalization.BUTTONS.SEND, liveChat, "OnSendMessageButtonPress");
+        holder.liveChatReaderContentPrefab = liveChat.gameObject;
 
-        GameObject folder = Make("Folder", p);
-        Stretch(folder);
-        var folderContent = folder.AddComponent<FolderContent>();
-        folderContent.content = (RectTransform)Make("Content", folder.transform).transform;
+        var folderContent = Content<FolderContent>("Folder");
+        folderContent.content = (RectTransform)Make("Content", folderContent.transform).transform;
         folderContent.layoutGroup = folderContent.content.gameObject.AddComponent<VerticalLayoutGroup>();
-        holder.folderContentPrefab = folder;
+        holder.folderContentPrefab = folderContent.gameObject;
 
-        GameObject code = Make("CodeInput", p);
-        Stretch(code);
-        var codeInput = code.AddComponent<ChapterCodeInputContent>();
-        codeInput.inputsHolder = (RectTransform)Make("Inputs", code.transform).transform;
+        var codeInput = Content<ChapterCodeInputContent>("CodeInput");
+        codeInput.inputsHolder = (RectTransform)Make("Inputs", codeInput.transform).transform;
         codeInput.inputsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
         codeInput.mainInputField = Make("Code", codeInput.inputsHolder).AddComponent<InputField>();
         codeInput.mainInputField.characterLimit = 2;
-        MakeButton("Unlock", code.transform, ScriptLocalization.BUTTONS.UNLOCK, codeInput, "OnUnlockButton");
-        holder.chapterCodeInputContentPrefab = code;
+        MakeButton("Unlock", codeInput.transform, ScriptLocalization.BUTTONS.UNLOCK, codeInput, "OnUnlockButton");
+        holder.chapterCodeInputContentPrefab = codeInput.gameObject;
 
         GameObject levelButton = Make("LevelButton", p);
         var levelButtonImage = levelButton.AddComponent<Image>();
@@ -221,11 +213,20 @@ public class SceneBuilder
         BuildMessageItems(p, holder.messageItemPrefabsContainer);
     }
 
-    static void ChatHolder(AChatReaderContent content)
+    /// <summary>A window content's prefab, filling its window.</summary>
+    T Content<T>(string name) where T : Component
+    {
+        GameObject go = Make(name, prefabs.transform);
+        Stretch(go);
+        return go.AddComponent<T>();
+    }
+
+    static GameObject ChatHolder(AChatReaderContent content)
     {
         content.scrollRect = ScrollView(content.transform);
         content.messagesHolder = content.scrollRect.content;
         content.messagesHolderLayout = content.messagesHolder.gameObject.AddComponent<VerticalLayoutGroup>();
+        return content.gameObject;
     }
 
     void BuildMessageItems(Transform p, PrefabsHolderScriptableObject.MessageItemPrefabsContainer items)
@@ -491,7 +492,7 @@ public class SceneBuilder
             if (field.FieldType != typeof(AudioSourceExt)) continue;
             GameObject go = Make(field.Name, sounds.transform, false);
             var source = go.AddComponent<AudioSource>();
-            float length = field.Name == "aiTrack" ? 75 : field.Name == "music" ? 120 : 0.5f;
+            float length = field.Name == "aiTrack" ? 75 : field.Name == "music" ? 120 : field.Name == "crash" ? 2 : 0.5f;
             source.clip = AudioClip.Create(field.Name, (int)(length * 44100), 1, 44100, false);
             source.loop = field.Name == "music";
             var ext = go.AddComponent<AudioSourceExt>();
@@ -503,9 +504,11 @@ public class SceneBuilder
             field.SetValue(sounds, ext);
         }
         sounds.music.gameObject.AddComponent<AudioFader>();
-        var fade = sounds.transition.gameObject.AddComponent<AudioFadeOutIn>();
+        // AudioFadeOutIn ramps its source down to silence unless the source is played with Play(onFinish), which
+        // src never does: it goes on crash, which src never plays, so that Transition() stays audible.
+        var fade = sounds.crash.gameObject.AddComponent<AudioFadeOutIn>();
         fade.fadeOutDuration = 0.1f;
-        fade.fadeInDuration = 0.1f;
+        fade.fadeInDuration = 0.05f;
     }
 
     void BuildNotes(Transform desktop)

@@ -332,12 +332,10 @@ public class LiveChatReaderContent : AChatReaderContent
 	/// </summary>
 	private void SetPartMessagesToItemsFromNotification(string characterName, List<ADialogueItemModel> items, KeyValuePair<int, List<List<ADialogueItemModel>>> chapter, int partIndex, List<ADialogueItemModel> part)
 	{
-		// Sampled before any enqueue below, so the head item added for another contact doesn't
-		// count.
 		bool queueWasEmpty = this.pendingMessages[characterName].Count == 0;
 		// For a contact not on screen, the part's first item is queued so the contact blinks as
-		// unread.
-		if (!this.lastShowMessagesCharName.Equals(characterName))
+		// unread; an empty queue gets the whole part below, first item included.
+		if (!queueWasEmpty && !this.lastShowMessagesCharName.Equals(characterName))
 		{
 			this.pendingMessages[characterName].Enqueue(new LiveChatReaderContent.PendingMessageModel
 			{

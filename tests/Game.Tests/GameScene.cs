@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -40,14 +42,23 @@ public sealed class GameScene : IDisposable
         Start();
     }
 
+    /// <summary>Each static field's value as its class initialiser left it, read before the first game runs.</summary>
+    static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
+
+    /// <summary>
+    /// Puts back the initial values (a new empty collection for a collection): the runtime runs a class
+    /// initialiser only once, even when it is invoked again through reflection.
+    /// </summary>
     static void ResetStatics(Type type)
     {
         if (type.Name.Contains('<') || type.ContainsGenericParameters) return;
         foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
         {
-            if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            if (field.IsLiteral || field.IsInitOnly) continue;
+            object value;
+            if (!initial.TryGetValue(field, out value)) initial[field] = value = field.GetValue(null);
+            field.SetValue(null, value is ICollection || value is HashSet<string> ? Activator.CreateInstance(value.GetType()) : value);
         }
-        if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
     }
 
     /// <summary>Runs command lines as the program reads them; returns what they print.</summary>
