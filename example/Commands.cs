@@ -144,9 +144,7 @@ public class Commands
         KeyCode key;
         if (!Enum.TryParse(name, out key)) return "unknown key: " + name + "\n";
         Input.keysDown.Add(key);
-        Input.keysHeld.Add(key);
         Engine.Step(SceneBuilder.FrameStep);
-        Input.keysHeld.Remove(key);
         Input.keysUp.Add(key);
         Engine.Step(SceneBuilder.FrameStep);
         return null;
@@ -201,7 +199,7 @@ public class Commands
             var a = (AudioSource)c;
             return a.isPlaying ? "playing " + a.time.ToString("0.0", CultureInfo.InvariantCulture) + "s" + (a.mute ? " (muted)" : string.Empty) : a.mute ? "muted" : null;
         }
-        if (c is Animator) return ((Animator)c).state != null && !(c.GetComponent<Block>() != null) ? "animation=" + ((Animator)c).state : null;
+        if (c is Animator) return ((Animator)c).state != null && c.GetComponent<Block>() == null ? "animation=" + ((Animator)c).state : null;
         if (c is Camera) return "camera, frame rate " + Application.targetFrameRate;
         if (c.gameObject.GetComponent<Camera>() != null && c is Behaviour && !(c is CameraController) && !(c is CameraColorRandom))
         {

@@ -17,7 +17,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string m_Text;
-        public TextAsset() : this(string.Empty) { }
         public TextAsset(string text) { m_Text = text; }
         public string text { get { return m_Text; } }
     }

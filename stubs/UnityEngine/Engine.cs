@@ -87,7 +87,6 @@ namespace UnityEngine
             Time.deltaTime = 0;
             Input.keysDown.Clear();
             Input.keysUp.Clear();
-            Input.keysHeld.Clear();
             Array.Clear(Input.mouseHeld, 0, 3);
             Array.Clear(Input.mouseDown, 0, 3);
             Array.Clear(Input.mouseUp, 0, 3);
@@ -308,10 +307,9 @@ namespace UnityEngine
     /// <summary>The host sets the states for the next frame; Engine.Step clears the Down and Up ones after it.</summary>
     public static class Input
     {
-        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         public static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 
-        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static bool GetMouseButton(int button) { return mouseHeld[button]; }
@@ -329,9 +327,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
     }
 

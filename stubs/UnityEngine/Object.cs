@@ -66,8 +66,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name, false);
             copy.activeSelf_ = source.activeSelf;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             foreach (Component component in source.components)
             {
@@ -156,8 +154,6 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
         /// <summary>Active objects only, as in Unity.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -169,8 +165,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf_ = true;
-        public string tag = "Untagged";
-        public int layer;
 
         internal GameObject(string name, bool register)
         {
@@ -182,12 +176,7 @@ namespace UnityEngine
             }
         }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type type in components) AddComponent(type);
-        }
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
@@ -295,7 +284,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public override string name { get { return go.name; } set { go.name = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
@@ -336,8 +324,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, time = Engine.time + time }); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object

@@ -95,7 +95,6 @@ namespace UnityEngine
         }
 
         public Quaternion localRotation { get { return new Quaternion { eulerAngles = localEulerAngles }; } set { localEulerAngles = value.eulerAngles; } }
-        public Quaternion rotation { get { return new Quaternion { eulerAngles = eulerAngles }; } set { eulerAngles = value.eulerAngles; } }
 
         public void Rotate(Vector3 axis, float angle) { localEulerAngles = m_LocalEulerAngles + axis * angle; }
 

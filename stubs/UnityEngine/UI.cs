@@ -129,7 +129,6 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton { Left, Right, Middle }
         public InputButton button;
-        public Vector2 position;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 }
@@ -158,17 +157,14 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = string.Empty;
         public int fontSize = 14;
@@ -196,10 +192,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff;
-    }
+    public class ToggleGroup : UIBehaviour { }
 
     public class Toggle : Selectable, IPointerClickHandler
     {
@@ -227,7 +220,7 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable()) return;
-            if (isOn && group != null && !group.allowSwitchOff) return;
+            if (isOn && group != null) return;
             isOn = !isOn;
         }
     }
@@ -286,7 +279,6 @@ namespace UnityEngine.UI
         }
 
         public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); } }
-        public float horizontalNormalizedPosition { get { return m_NormalizedPosition.x; } set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); } }
         public void Rebuild(CanvasUpdate executing) { }
     }
 
@@ -303,7 +295,6 @@ namespace UnityEngine.UI
     {
         public RectOffset padding = new RectOffset();
         public TextAnchor childAlignment;
-        public float spacing;
 
         public float preferredHeight { get { return padding.top + padding.bottom + Arrange(ChildHeights().ToList()); } }
 
@@ -324,7 +315,7 @@ namespace UnityEngine.UI
 
     public class VerticalLayoutGroup : LayoutGroup
     {
-        protected override float Arrange(List<float> heights) { return heights.Sum() + spacing * Math.Max(0, heights.Count - 1); }
+        protected override float Arrange(List<float> heights) { return heights.Sum(); }
     }
 
     public class HorizontalLayoutGroup : LayoutGroup
