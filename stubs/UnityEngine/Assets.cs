@@ -56,7 +56,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { return playing; } }
         public void Play() { time = 0; playing = true; paused = false; }
-        public void Stop() { time = 0; playing = false; paused = false; }
         public void Pause() { playing = false; paused = true; }
         public void UnPause() { if (paused) { paused = false; playing = true; } }
 
@@ -128,8 +127,7 @@ namespace UnityEngine
     public class WWW
     {
         public static readonly List<string> requests = new List<string>();
-        public readonly string url;
-        public WWW(string url) { this.url = url; requests.Add(url); }
+        public WWW(string url) { requests.Add(url); }
     }
 
     /// <summary>A dictionary kept in a file in Folder, which the host chooses; Save writes it.</summary>
@@ -162,12 +160,9 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
+        public static int GetInt(string key) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : 0; }
         public static void SetString(string key, string value) { Values[key] = value; }
-        public static string GetString(string key) { return GetString(key, string.Empty); }
-        public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-        public static void DeleteKey(string key) { Values.Remove(key); }
+        public static string GetString(string key) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : string.Empty; }
 
         public static void Save()
         {

@@ -300,8 +300,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get { return (float)Engine.time; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 
     /// <summary>The host sets the states for the next frame; Engine.Step clears the Down and Up ones after it.</summary>
