@@ -7,8 +7,8 @@ public class ChapterButton : MonoBehaviour {
     public int chapter;
 
     void Awake () {
-        // Sprite updates only on unlock events, so the start state relies on how the scene is set
-        // up.
+        // The sprite shows the chapter's state from the start, then follows unlock events.
+        UpdateSprite();
         ProgressManager.onNewChapterUnlocked += OnChapterUnlocked;
     }
 

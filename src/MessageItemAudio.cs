@@ -16,8 +16,7 @@ public class MessageItemAudio : AMessageItem
 	private bool paused;
 
 	/// <summary>
-	/// Starts paused on the shared AI track and records whether background music was playing, so it
-	/// can be swapped back.
+	/// Starts paused on the shared AI track.
 	/// </summary>
 	public void Init(CharacterModel charModel, string _time, string songName)
 	{
@@ -26,7 +25,6 @@ public class MessageItemAudio : AMessageItem
 		this.audioSource = SoundController.Instance.AiTrack()._source;
 		this.paused = false;
 		this.PauseSound();
-		this.bgMusicWasActive = SoundController.Instance.MusicActive();
 		this.UpdateAudioTimer();
 	}
 
@@ -67,8 +65,10 @@ public class MessageItemAudio : AMessageItem
 	private void PlaySound()
 	{
 		this.paused = false;
+		// Whether background music was playing is read as playing starts, so it can be swapped back.
 		// SwitchMusic toggles, so Play and Pause must alternate; the paused flag prevents a double
 		// toggle.
+		this.bgMusicWasActive = SoundController.Instance.MusicActive();
 		if (this.bgMusicWasActive)
 		{
 			SoundController.Instance.SwitchMusic();

@@ -135,6 +135,9 @@ public class JobTests
             Assert.Equal("levelButtonLocked", Play.Sprite(game, "file_1_1.txt"));
             Assert.Equal("chapterButtonUnlocked", Play.Sprite(game, "Chapter1"));
             Assert.Equal("chapterButtonLocked", Play.Sprite(game, "Chapter2"));
+
+            game.Restart();
+            Assert.Equal("chapterButtonUnlocked", Play.Sprite(game, "Chapter1"));
             Assert.Empty(Engine.Exceptions);
         }
     }
@@ -297,8 +300,9 @@ public class JobTests
     {
         using (var game = new GameScene())
         {
-            game.Login();
-            game.Run("click ChatButton", "wait 1");
+            Play.Folder(game, 1);
+            Play.Decrypt(game, "file_1_0.txt", Play.Level10);
+            game.Run("click CloseLevelButton", "click ChatButton", "click Elisa", "wait 1");
             SoundController sounds = SoundController.Instance;
             Text timer = game.Find<Text>("Timer");
             Assert.Equal("0:00 / 1:15", timer.text);
@@ -313,6 +317,11 @@ public class JobTests
             game.Run("click Play", "wait 75");
             Assert.Equal("0:00 / 1:15", timer.text);
             Assert.Equal("messageItemAudioPlayButton", Play.Sprite(game, "Play"));
+            Assert.False(sounds.music.mute);
+            // The file's voice note, played while Elisa's plays, mutes the music too, and gives it back.
+            game.Run("click Play", "click file_1_0.txt", "click Open", "wait 0.1", "click Play", "wait 1");
+            Assert.True(sounds.music.mute);
+            game.Run("click Play");
             Assert.False(sounds.music.mute);
 
             sounds.music.GetComponent<AudioFader>().Set(sounds.music, 1);
@@ -342,13 +351,26 @@ public class JobTests
             Play.Decrypt(game, "file_1_0.txt", Play.Level10);
             game.Run("click CloseLevelButton");
             Play.Decrypt(game, "file_1_1.txt", Play.Level11);
+            ProgressManager.DownloadChapter(2);
+            ProgressManager.UnlockChapter(2);
+            game.Run("click CloseLevelButton", "click Chapter2", "wait 0.5");
+            Play.Decrypt(game, "file_2_0.txt", "rclick tile_1_0");
+            // Mariia's final part opens the chat, while Elisa's unread part blinks her name until she is picked.
             game.Run("click CloseLevelButton", "click ChatButton", "wait 4.5");
+            Text elisa = game.Find<Text>("Elisa");
+            Color blink = elisa.color;
+            Assert.NotNull(game.Commands.Find(I2.Loc.ScriptLocalization.FINAL_SJ_MSG));
             Assert.Null(game.Commands.Find("Credits"));
             game.Run("wait 1");
             Assert.NotNull(game.Commands.Find("Credits"));
             Assert.Equal("TurnOn", game.Find<Animator>("Main Camera").state);
             Assert.True(game.Find<VignetteAndChromaticAberration>("Main Camera").enabled);
             Assert.Equal(new[] { "https://invitebot.example/sendinvite?user_id=76561190000000001&lang=0" }, WWW.requests);
+            game.Run("wait 0.5");
+            Assert.NotEqual(blink, elisa.color);
+            game.Run("click Elisa", "wait 2");
+            Assert.Equal(game.Builder.settings.darkColor, elisa.color);
+            Assert.NotNull(game.Commands.Find("You found the last file. Thank you."));
             game.Run("wait 15");
             Assert.Null(game.Commands.Find("Credits"));
             Assert.False(game.Find<VignetteAndChromaticAberration>("Main Camera").enabled);
