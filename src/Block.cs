@@ -346,6 +346,10 @@ public class Block : MonoBehaviour
     }
 
     private static void TriggerError() {
+        // The level's first error is logged; later ones only keep the flag set.
+        if (!LevelController.Instance.ErrorTriggered) {
+            LogManager.Instance.LevelErrored();
+        }
         LevelController.Instance.ErrorTriggered = true;
     }
 

@@ -51,6 +51,7 @@ public class LevelController : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        LogManager.Instance.LoadLevel(LevelDisplayName);
     }
 
     /// <summary>

@@ -52,6 +52,7 @@ public class LevelLoader : MonoBehaviour
     {
         if (lastLoadedLevelPrefab != null)
         {
+            LogManager.Instance.ReloadLevel(LevelController.Instance.LevelDisplayName);
             // The rebuild is delayed by 0.6 seconds while the camera runs its level-load move.
             Invoke("ReloadAction", 0.6f);
             CameraController.Instance.LevelLoad();
@@ -66,6 +67,7 @@ public class LevelLoader : MonoBehaviour
     public void CloseLevelApp()
     {
         CameraController.Instance.Transition();
+        LogManager.Instance.QuitLevelClick(LevelController.Instance.LevelDisplayName);
         // Views hide before the level object is destroyed.
         onHideLevel();
         DestroyLevel();

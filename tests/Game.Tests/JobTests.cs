@@ -207,9 +207,11 @@ public class JobTests
         using (var game = new GameScene())
         {
             Play.Chapter1(game);
+            LogManager.Instance.logMaxLinesCount = 200;
             game.Run("click ChatButton", "wait 1");
             Text clock = game.Find<Text>("Clock");
             Play.Decrypt(game, "file_1_0.txt", "click tile_1_0");
+            Assert.Matches(@"\| load file_1_0\.txt\n\d{10} \| initializing decryption systems\n(.*\n){6}\d{10} \| waiting for input\n", Play.Log(game));
             Assert.Equal("LevelLoad", game.Find<Animator>("Main Camera").state);
             Assert.Equal(game.Builder.settings.lightColor, clock.color);
             Assert.Null(Play.Window(game, "chat.e"));
@@ -221,6 +223,9 @@ public class JobTests
             Assert.Contains("tile_1_0: square", game.Run("show"));
             game.Run("wait 0.1");
             Assert.Contains("tile_1_0: dot", game.Run("show"));
+            game.Run("wait 1");
+            Assert.Contains("| reloading descrypting resources\n", Play.Log(game));
+            Assert.Equal(2, Play.Count(Play.Log(game), "| load file_1_0.txt\n"));
 
             game.Run("click CloseLevelButton");
             Assert.Equal("Transition", game.Find<Animator>("Main Camera").state);
@@ -230,6 +235,8 @@ public class JobTests
             Assert.Null(game.Commands.Find("level_1_0(Clone)"));
             Assert.Equal(game.Builder.settings.darkColor, clock.color);
             Assert.Equal("Desktop", logo.parent.name);
+            game.Run("wait 1");
+            Assert.Matches(@"\| decryption stopped\n\d{10} \| releasing descrypting resources\n", Play.Log(game));
             Assert.Empty(Engine.Exceptions);
         }
     }
@@ -259,6 +266,11 @@ public class JobTests
             Assert.Contains("level level_1_0, finished", game.Run("show"));
             Assert.True(ProgressManager.IsLevelDecryptedPerfect("level_1_0"));
             Assert.Contains("decryption key: <color=#ffffff60>7F-3A</color>", Play.Log(game));
+
+            // Two errors in a run: the second click, then the third; only the first is logged.
+            LogManager.Instance.logMaxLinesCount = 200;
+            game.Run("click ReloadButton", "wait 1", "click tile_1_0", "click tile_1_0", "click tile_1_0", "wait 1");
+            Assert.Equal(1, Play.Count(Play.Log(game), "full decryption failed"));
             Assert.Empty(Engine.Exceptions);
         }
     }
