@@ -90,12 +90,20 @@ public class SceneBuilder
         return label;
     }
 
-    static Button MakeButton(string name, Transform parent, string label, UnityEngine.Object target, string method, object argument = null)
+    /// <summary>A label showing its term in the current language, which I2's Localize sets.</summary>
+    static Text Localized(string name, Transform parent, string term)
+    {
+        Text label = Label(name, parent, string.Empty);
+        label.gameObject.AddComponent<Localize>().Term = term;
+        return label;
+    }
+
+    static Button MakeButton(string name, Transform parent, string term, UnityEngine.Object target, string method, object argument = null)
     {
         GameObject go = Make(name, parent);
         go.AddComponent<Image>();
         var button = go.AddComponent<Button>();
-        if (label != null) Label("Text", go.transform, label);
+        if (term != null) Localized("Text", go.transform, term);
         if (argument == null) button.onClick.AddPersistentListener(target, method);
         else button.onClick.AddPersistentListener(target, method, argument);
         return button;
@@ -150,7 +158,7 @@ public class SceneBuilder
         baseWindow.canvasGroup = window.AddComponent<CanvasGroup>();
         baseWindow.titleText = Label("Title", window.transform, string.Empty);
         baseWindow.contentRectTransform = Stretch(Make("WindowContent", window.transform));
-        MakeButton("Close", window.transform, "x", baseWindow, "Close");
+        Label("Text", MakeButton("Close", window.transform, null, baseWindow, "Close").transform, "x");
         holder.baseWindowPrefab = window;
 
         var logContent = Content<LogContent>("Log");
@@ -169,7 +177,7 @@ public class SceneBuilder
         liveChat.outMessageText = Label("OutMessage", live, string.Empty);
         liveChat.contactWhiteColor = settings.lightColor;
         liveChat.contactBlackColor = settings.darkColor;
-        MakeButton("Send", live, ScriptLocalization.BUTTONS.SEND, liveChat, "OnSendMessageButtonPress");
+        MakeButton("Send", live, "BUTTONS/SEND", liveChat, "OnSendMessageButtonPress");
         holder.liveChatReaderContentPrefab = liveChat.gameObject;
 
         var folderContent = Content<FolderContent>("Folder");
@@ -182,7 +190,7 @@ public class SceneBuilder
         codeInput.inputsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
         codeInput.mainInputField = Make("Code", codeInput.inputsHolder).AddComponent<InputField>();
         codeInput.mainInputField.characterLimit = 2;
-        MakeButton("Unlock", codeInput.transform, ScriptLocalization.BUTTONS.UNLOCK, codeInput, "OnUnlockButton");
+        MakeButton("Unlock", codeInput.transform, "BUTTONS/UNLOCK", codeInput, "OnUnlockButton");
         holder.chapterCodeInputContentPrefab = codeInput.gameObject;
 
         GameObject levelButton = Make("LevelButton", p);
@@ -195,8 +203,8 @@ public class SceneBuilder
         GameObject dropdown = Make("Dropdown", p);
         var levelButtonDropdown = dropdown.AddComponent<LevelButtonDropdown>();
         dropdown.AddComponent<VerticalLayoutGroup>();
-        levelButtonDropdown.openButton = MakeButton("Open", dropdown.transform, ScriptLocalization.BUTTONS.OPEN, levelButtonDropdown, "OnOpenButton");
-        levelButtonDropdown.decryptButton = MakeButton("Decrypt", dropdown.transform, ScriptLocalization.BUTTONS.DECRYPT, levelButtonDropdown, "OnDecryptButton");
+        levelButtonDropdown.openButton = MakeButton("Open", dropdown.transform, "BUTTONS/OPEN", levelButtonDropdown, "OnOpenButton");
+        levelButtonDropdown.decryptButton = MakeButton("Decrypt", dropdown.transform, "BUTTONS/DECRYPT", levelButtonDropdown, "OnDecryptButton");
         holder.dropdownPrefab = dropdown;
 
         GameObject chapterButton = Make("ChapterButton", p);
@@ -438,9 +446,9 @@ public class SceneBuilder
         windows.logLogoTransform = (RectTransform)logo.transform;
         GameObject topPanel = Make("TopPanel", desktop.transform);
         var panel = topPanel.AddComponent<DesktopTopPanel>();
-        MakeButton("ChatButton", topPanel.transform, ScriptLocalization.BUTTONS.CHAT, panel, "OnChatButton");
-        MakeButton("VfxButton", topPanel.transform, ScriptLocalization.BUTTONS.VFX, panel, "OnVFXButton");
-        MakeButton("ExitButton", topPanel.transform, ScriptLocalization.BUTTONS.EXIT, panel, "OnExitButton");
+        MakeButton("ChatButton", topPanel.transform, "BUTTONS/CHAT", panel, "OnChatButton");
+        MakeButton("VfxButton", topPanel.transform, "BUTTONS/VFX", panel, "OnVFXButton");
+        MakeButton("ExitButton", topPanel.transform, "BUTTONS/EXIT", panel, "OnExitButton");
         Make("Clock", topPanel.transform).AddComponent<ClockController>();
         for (int chapter = 1; chapter <= settings.chapterPasswords.Length; chapter++)
         {
@@ -463,8 +471,8 @@ public class SceneBuilder
         levelView.AddComponent<LevelView>().viewObject = levelViewContent;
         levelViewContent.SetActive(false);
         LevelLoader loader = s.Find("Levels").GetComponent<LevelLoader>();
-        MakeButton("CloseLevelButton", levelViewContent.transform, ScriptLocalization.BUTTONS.EXIT, loader, "CloseLevelApp");
-        MakeButton("ReloadButton", levelViewContent.transform, ScriptLocalization.BUTTONS.RELOAD, loader, "Reload");
+        MakeButton("CloseLevelButton", levelViewContent.transform, "BUTTONS/EXIT", loader, "CloseLevelApp");
+        MakeButton("ReloadButton", levelViewContent.transform, "BUTTONS/RELOAD", loader, "Reload");
 
         GameObject loading = Make("Loading", canvas);
         Stretch(loading);
@@ -529,10 +537,12 @@ public class SceneBuilder
         Stretch(login);
         var loginController = login.AddComponent<LoginController>();
         GameObject loginView = Make("LoginView", login.transform);
-        Label("LoginLabel", loginView.transform, ScriptLocalization.LABELS.LOGIN + ": james");
-        Label("PasswordLabel", loginView.transform, ScriptLocalization.LABELS.PASSWORD + ": ********");
-        MakeButton("LoginButton", loginView.transform, ScriptLocalization.BUTTONS.LOGIN, loginController, "OnLoginButton");
-        MakeButton("LanguageButton", loginView.transform, ScriptLocalization.BUTTONS.LANGUAGE, loginController, "OnLanguageButton");
+        Localized("LoginLabel", loginView.transform, "LABELS/LOGIN");
+        Label("LoginName", loginView.transform, "james");
+        Localized("PasswordLabel", loginView.transform, "LABELS/PASSWORD");
+        Label("Password", loginView.transform, "********");
+        MakeButton("LoginButton", loginView.transform, "BUTTONS/LOGIN", loginController, "OnLoginButton");
+        MakeButton("LanguageButton", loginView.transform, "BUTTONS/LANGUAGE", loginController, "OnLanguageButton");
         loginView.SetActive(false);
         loginController.loginView = loginView;
 

@@ -12,7 +12,8 @@ using UnityEngine;
 ///   part|CHAPTER|PART[|TRIGGER]      starts a part; a live part's trigger is the completed-levels
 ///                                    count of the chapter that shows it, -1 shows it at once
 ///   date|DATE
-///   text|FROM|TIME|TEXT              FROM is sender, reader or bot (a bot line is on the sender's side)
+///   text|FROM|TIME|TEXT              FROM is sender, reader or bot (a bot line is on the sender's side);
+///                                    a TEXT that is a term of I2Languages shows its translation
 ///   audio|FROM|TIME|SONG
 ///   image|FROM|TIME|IMAGE
 ///   download|FROM|TIME|FILE|SECONDS|CHAPTER   CHAPTER is the chapter that the download opens
@@ -25,7 +26,8 @@ public static class DialogueModelsContainer
     private static Dictionary<string, LiveDialogueModel> liveDialogues;
     private static Dictionary<string, DialogueModel> dialogues;
     /// <summary>
-    /// CharacterModels hold translated names, so the models are rebuilt when the language changes.
+    /// CharacterModels hold translated names, and texts may be terms, so the models are rebuilt when the
+/// language changes.
     /// </summary>
     private static string modelsLanguage;
 
@@ -119,7 +121,7 @@ public static class DialogueModelsContainer
                     dialogueModel.AddNewDialogueItem(chapter, new DialogueDateModel { date = fields[1] });
                     break;
                 case "text":
-                    dialogueModel.AddNewDialogueItem(chapter, SetMessageFields(new MessageModel { text = fields[3] }, fields, chapter, part, messageNum++));
+                    dialogueModel.AddNewDialogueItem(chapter, SetMessageFields(new MessageModel { text = LocalizationManager.GetTermTranslation(fields[3]) ?? fields[3] }, fields, chapter, part, messageNum++));
                     break;
                 case "audio":
                     dialogueModel.AddNewDialogueItem(chapter, SetMessageFields(new MessageAudioModel { songName = fields[3] }, fields, chapter, part, messageNum++));

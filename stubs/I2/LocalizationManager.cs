@@ -1,6 +1,7 @@
 // Stand-in for I2 Localization's LocalizationManager (NOT the real library): a small working
 // replacement that reads the term table Resources/I2Languages (a CSV: Key, then one column per
 // language named like SystemLanguage values) and returns the current language's text of a term.
+using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -13,10 +14,17 @@ namespace I2.Loc
         private static List<string> languages;                  // column names after Key
         private static Dictionary<string, string[]> terms;      // term -> one cell per language
 
+        // Raised when the language is set, so that each Localize shows its term again.
+        public static event Action OnLocalizeEvent;
+
         public static string CurrentLanguage
         {
             get { return currentLanguage; }
-            set { currentLanguage = value; }
+            set
+            {
+                currentLanguage = value;
+                if (OnLocalizeEvent != null) OnLocalizeEvent();
+            }
         }
 
         // The stand-in's language codes are the language names.

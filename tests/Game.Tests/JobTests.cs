@@ -43,8 +43,13 @@ public class JobTests
             game.Run("click Russian");
             Assert.Equal(settings.lightColor, game.Find<Text>("Russian").GetComponentInParent<Image>().color);
             Assert.Equal(settings.darkColor, game.Find<Text>("English").GetComponentInParent<Image>().color);
-            game.Run("click LoginButton", "wait 1", "click ChatButton");
+            Text login = game.Commands.Find("LoginButton").GetComponentInChildren<Text>();
+            Assert.Equal("Войти", login.text);
+            game.Run("click English");
+            Assert.Equal("Login", login.text);
+            game.Run("click Russian", "click LoginButton", "wait 1", "click ChatButton");
             Assert.NotNull(game.Commands.Find("Элиза"));
+            Assert.Equal("Отправить", game.Commands.Find("Send").GetComponentInChildren<Text>().text);
             Assert.True(LoginController.JamesLogedIn);
             Assert.False(sepia.enabled);
             Assert.True(game.Find<Text>("LiveLog").enabled);
@@ -359,7 +364,9 @@ public class JobTests
     {
         using (var game = new GameScene())
         {
-            Play.Chapter1(game);
+            // In Russian, the final message shows translated and still brings the credits.
+            game.Run("wait 5", "click LanguageButton", "wait 0.1", "click Russian");
+            Play.Folder(game, 1);
             Play.Decrypt(game, "file_1_0.txt", Play.Level10);
             game.Run("click CloseLevelButton");
             Play.Decrypt(game, "file_1_1.txt", Play.Level11);
@@ -369,18 +376,18 @@ public class JobTests
             Play.Decrypt(game, "file_2_0.txt", "rclick tile_1_0");
             // Mariia's final part opens the chat, while Elisa's unread part blinks her name until she is picked.
             game.Run("click CloseLevelButton", "click ChatButton", "wait 4.5");
-            Text elisa = game.Find<Text>("Elisa");
+            Text elisa = game.Find<Text>("Элиза");
             Color blink = elisa.color;
-            Assert.NotNull(game.Commands.Find(I2.Loc.ScriptLocalization.FINAL_SJ_MSG));
+            Assert.NotNull(game.Commands.Find("Это был последний файл. Теперь ты знаешь всё."));
             Assert.Null(game.Commands.Find("Credits"));
             game.Run("wait 1");
             Assert.NotNull(game.Commands.Find("Credits"));
             Assert.Equal("TurnOn", game.Find<Animator>("Main Camera").state);
             Assert.True(game.Find<VignetteAndChromaticAberration>("Main Camera").enabled);
-            Assert.Equal(new[] { "https://invitebot.example/sendinvite?user_id=76561190000000001&lang=0" }, WWW.requests);
+            Assert.Equal(new[] { "https://invitebot.example/sendinvite?user_id=76561190000000001&lang=3" }, WWW.requests);
             game.Run("wait 0.5");
             Assert.NotEqual(blink, elisa.color);
-            game.Run("click Elisa", "wait 2");
+            game.Run("click Элиза", "wait 2");
             Assert.Equal(game.Builder.settings.darkColor, elisa.color);
             Assert.NotNull(game.Commands.Find("You found the last file. Thank you."));
             game.Run("wait 15");
@@ -390,7 +397,7 @@ public class JobTests
             game.Restart();
             game.Login();
             game.Run("click ChatButton", "wait 6");
-            Assert.NotNull(game.Commands.Find(I2.Loc.ScriptLocalization.FINAL_SJ_MSG));
+            Assert.NotNull(game.Commands.Find("That was the last file. Now you know everything."));
             Assert.Null(game.Commands.Find("Credits"));
             Assert.Empty(Engine.Exceptions);
         }
