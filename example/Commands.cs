@@ -4,15 +4,22 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using Assets.Pixelation.Example.Scripts;
+using Assets.Pixelation.Scripts;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class Commands
 {
     readonly SceneBuilder builder;
     GameObject hovered;
+    /// <summary>The object a button went down over, and that button, until it is released.</summary>
+    GameObject pressed;
+    int pressedButton;
 
     public Commands(SceneBuilder builder)
     {
@@ -26,9 +33,13 @@ public class Commands
         string argument = parts.Length > 1 ? parts[1] : string.Empty;
         switch (parts[0])
         {
-            case "click": return Click(argument, 0);
-            case "rclick": return Click(argument, 1);
+            case "click": return Press(argument, 0) ?? Release();
+            case "rclick": return Press(argument, 1) ?? Release();
+            case "press": return Press(argument, 0);
+            case "rpress": return Press(argument, 1);
+            case "release": return Release();
             case "hover": return Hover(argument);
+            case "scroll": return Scroll(argument);
             case "type": return Type(argument);
             case "key": return Key(argument);
             case "wait": Wait(float.Parse(argument, CultureInfo.InvariantCulture)); return null;
@@ -60,30 +71,56 @@ public class Commands
         return ActiveObjects().LastOrDefault(go => go.name == name || (go.GetComponent<Text>() != null && go.GetComponent<Text>().text.Trim() == name));
     }
 
-    string Click(string name, int button)
+    /// <summary>The button goes down over the object for a frame and stays down; a world object (a tile) gets the mouse
+    /// messages, a UI object the pointer events.</summary>
+    string Press(string name, int button)
     {
         GameObject target = Find(name);
         if (target == null) return "not found: " + name + "\n";
         Block block = target.GetComponentInParent<Block>();
         if (target.GetComponent<BlockRotateClick>() == null && block != null) target = block.gameObject;
+        MoveMouse(target);
+        pressed = target;
+        pressedButton = button;
         if (block != null)
         {
-            // A world object: the button goes down on one frame and up on the next, over the object.
-            MoveMouse(target);
             Input.mouseHeld[button] = Input.mouseDown[button] = true;
             target.SendMessage("OnMouseOver");
-            Engine.Step(SceneBuilder.FrameStep);
-            Input.mouseHeld[button] = false;
-            Input.mouseUp[button] = true;
-            target.SendMessage("OnMouseOver");
-            Engine.Step(SceneBuilder.FrameStep);
-            return null;
         }
-        var data = new PointerEventData(EventSystem.current) { button = (PointerEventData.InputButton)button };
-        MoveMouse(target);
-        Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+        else Execute<IPointerDownHandler>(target, h => h.OnPointerDown(Pointer(button)));
         Engine.Step(SceneBuilder.FrameStep);
-        Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+        return null;
+    }
+
+    /// <summary>The held button comes up over the object it went down over, for a frame: a click.</summary>
+    string Release()
+    {
+        if (pressed == null) return "no button is down\n";
+        GameObject target = pressed;
+        pressed = null;
+        if (target.GetComponentInParent<Block>() != null)
+        {
+            Input.mouseHeld[pressedButton] = false;
+            Input.mouseUp[pressedButton] = true;
+            target.SendMessage("OnMouseOver");
+        }
+        else Execute<IPointerClickHandler>(target, h => h.OnPointerClick(Pointer(pressedButton)));
+        Engine.Step(SceneBuilder.FrameStep);
+        return null;
+    }
+
+    static PointerEventData Pointer(int button)
+    {
+        return new PointerEventData(EventSystem.current) { button = (PointerEventData.InputButton)button };
+    }
+
+    /// <summary>Sets the vertical position of the named object's scroll view (1 the top, 0 the bottom), as the wheel would.</summary>
+    string Scroll(string argument)
+    {
+        int space = argument.LastIndexOf(' ');
+        GameObject target = Find(argument.Substring(0, Math.Max(space, 0)));
+        if (target == null) return "not found: " + argument + "\n";
+        target.GetComponentInChildren<ScrollRect>().verticalNormalizedPosition = float.Parse(argument.Substring(space + 1), CultureInfo.InvariantCulture);
         Engine.Step(SceneBuilder.FrameStep);
         return null;
     }
@@ -155,6 +192,7 @@ public class Commands
     {
         var text = new StringBuilder();
         foreach (GameObject root in Engine.Roots.Where(r => r.activeSelf && r != builder.prefabs)) Describe(root, 0, text);
+        foreach (string url in WWW.requests) text.Append("request sent: ").Append(url).Append('\n');
         return text.ToString();
     }
 
@@ -205,8 +243,13 @@ public class Commands
         {
             var effect = (Behaviour)c;
             var colour = effect as CameraFilterPack_Color_Switching;
-            return effect.GetType().Name + (colour != null ? "(" + colour.Color + ")" : string.Empty) + (effect.enabled ? " on" : " off");
+            return effect.GetType().Name + (colour != null ? "(" + colour.Color + ")" : effect is Pixelation ? PixelBlocks((Pixelation)effect) : string.Empty)
+                + (effect.enabled ? " on" : " off");
         }
+        if (c is Anchored) return string.Format(CultureInfo.InvariantCulture, "anchored at ({0:0.00}, {1:0.00})", c.transform.position.x, c.transform.position.y);
+        if (c is Rotator) return "rotation " + c.transform.eulerAngles.z.ToString("0", CultureInfo.InvariantCulture);
+        if (c is ScreenshotTaker) return ScreenCapture.lastPath != null ? "screenshot " + ScreenCapture.lastPath : null;
+        if (c is NewBehaviourScript) return "scene " + SceneManager.GetActiveScene().buildIndex;
         if (c is LevelController)
         {
             var level = (LevelController)c;
@@ -214,6 +257,14 @@ public class Commands
         }
         if (c is Block) return DescribeBlock((Block)c);
         return null;
+    }
+
+    /// <summary>The block count that the pixelation last gave its material, columns by rows.</summary>
+    static string PixelBlocks(Pixelation pixelation)
+    {
+        var material = (Material)typeof(ImageEffectBase).GetProperty("material", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pixelation);
+        Vector4 blocks = material.GetVector("BlockCount");
+        return string.Format(CultureInfo.InvariantCulture, "({0:0}x{1:0})", blocks.x, blocks.y);
     }
 
     static readonly string[] Directions = { "up", "right", "down", "left" };

@@ -39,9 +39,19 @@ public class SceneBuilder
 
     static readonly string[] NotesLines =
     {
-        "readme.txt", "", "click NAME   left click on an object, by name or by the text it shows",
-        "rclick NAME  right click", "hover NAME   move the mouse over it", "type TEXT    into the focused input field",
-        "key KEYCODE  press and release a key", "wait SECONDS let the game run", "show         what is on screen"
+        "readme.txt", "", "click NAME      left click on an object, by name or by the text it shows",
+        "rclick NAME     right click", "press NAME      the left button goes down over it and stays down",
+        "rpress NAME     the right button goes down and stays down", "release         the held button comes up over the same object",
+        "hover NAME      move the mouse over it", "scroll NAME POS a scroll view's position, 1 the top, 0 the bottom",
+        "type TEXT       into the focused input field", "key KEYCODE     press and release a key",
+        "wait SECONDS    let the game run", "show            what is on screen", "", "From boot to a solved level:",
+        "# boot, log in, read Elisa's messages and answer her",
+        "wait 5", "click LoginButton", "wait 1", "click ChatButton", "wait 25", "click Send", "wait 12", "show",
+        "# the chat downloaded chapter 1 and told its code: unlock the folder",
+        "click Close", "click Chapter1", "type EL19SA", "key Return", "wait 1",
+        "# decrypt the first file: left-click both dots beside the numbered tile",
+        "click file_1_0.txt", "click Decrypt", "wait 1", "click tile_1_0", "click tile_2_0", "wait 3", "show",
+        "# the key is in the log", "click CloseLevelButton", "click LogLogo", "show"
     };
 
     void BuildSettings()
@@ -502,7 +512,7 @@ public class SceneBuilder
             var source = go.AddComponent<AudioSource>();
             float length = field.Name == "aiTrack" ? 75 : field.Name == "music" ? 120 : field.Name == "crash" ? 2 : 0.5f;
             source.clip = AudioClip.Create(field.Name, (int)(length * 44100), 1, 44100, false);
-            source.loop = field.Name == "music";
+            source.loop = source.playOnAwake = field.Name == "music";
             var ext = go.AddComponent<AudioSourceExt>();
             if (field.Name.StartsWith("keyboard") || field.Name.EndsWith("TileClick"))
             {
@@ -526,6 +536,8 @@ public class SceneBuilder
         GameObject content = scroll.content.gameObject;
         content.name = "NotesText";
         scroll.content.anchorMin = Vector2.zero;
+        // The content's top edge at the viewport's top, where a Unity scroll view starts.
+        scroll.content.localPosition = new Vector3(0, scroll.viewport.rect.yMax, 0);
         notes = content.AddComponent<MaskableText>();
         notes.displayText = content.AddComponent<Text>();
         notes.scrollRect = scroll;

@@ -43,7 +43,8 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Plays silently: time advances with game time times pitch, and the clip ends at its length.</summary>
+    /// <summary>Plays silently: time advances with game time times pitch, and the clip ends at its length. With
+    /// playOnAwake it starts when its object wakes.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -51,8 +52,11 @@ namespace UnityEngine
         public float pitch = 1;
         public bool mute;
         public bool loop;
+        public bool playOnAwake;
         [NonSerialized] public float time;
         bool playing, paused;
+
+        void Awake() { if (playOnAwake) Play(); }
 
         public bool isPlaying { get { return playing; } }
         public void Play() { time = 0; playing = true; paused = false; }

@@ -1,9 +1,7 @@
 using System;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
@@ -253,15 +251,11 @@ public class JobTests
         {
             Play.Chapter1(game);
             Play.Decrypt(game, "file_1_0.txt");
-            Block tile = game.Find<Block>("tile_1_0");
-            Input.mouseHeld[0] = true;
-            tile.SendMessage("OnMouseOver");
-            Engine.Step(SceneBuilder.FrameStep);
-            Input.mouseHeld[0] = false;
+            game.Run("press tile_1_0", "wait 0.5");
             Assert.Contains("tile_1_0: dot preview", game.Run("show"));
             Assert.Contains("tile_0_0: square 0/2", game.Run("show"));
 
-            game.Run("click tile_1_0");
+            game.Run("release");
             string screen = game.Run("show");
             Assert.Contains("tile_1_0: square sticks", screen);
             Assert.Contains("tile_0_0: square 1/2", screen);
@@ -327,10 +321,10 @@ public class JobTests
             game.Run("click Play", "wait 2");
             Assert.Equal("0:02 / 1:15", timer.text);
             Assert.Equal("messageItemAudioPauseButton", Play.Sprite(game, "Play"));
-            Assert.True(sounds.music.mute);
+            Assert.Matches(@"music: playing \d+\.\ds \(muted\)\n", game.Run("show"));
             game.Run("click Play", "wait 1");
             Assert.Equal("0:02 / 1:15", timer.text);
-            Assert.False(sounds.music.mute);
+            Assert.Matches(@"music: playing \d+\.\ds\n", game.Run("show"));
             game.Run("click Play", "wait 75");
             Assert.Equal("0:00 / 1:15", timer.text);
             Assert.Equal("messageItemAudioPlayButton", Play.Sprite(game, "Play"));
@@ -385,6 +379,7 @@ public class JobTests
             Assert.Equal("TurnOn", game.Find<Animator>("Main Camera").state);
             Assert.True(game.Find<VignetteAndChromaticAberration>("Main Camera").enabled);
             Assert.Equal(new[] { "https://invitebot.example/sendinvite?user_id=76561190000000001&lang=3" }, WWW.requests);
+            Assert.Contains("request sent: https://invitebot.example/sendinvite?user_id=76561190000000001&lang=3\n", game.Run("show"));
             game.Run("wait 0.5");
             Assert.NotEqual(blink, elisa.color);
             game.Run("click Элиза", "wait 2");
@@ -410,7 +405,7 @@ public class JobTests
         {
             CameraController camera = game.Find<CameraController>("Main Camera");
             Assert.InRange(game.Find<CameraFilterPack_Color_Switching>("Main Camera").Color, 0, 5);
-            Assert.Equal(900f, game.Find<Assets.Pixelation.Scripts.Pixelation>("Main Camera").BlockCount);
+            Assert.Contains("Pixelation(900x506) on", game.Run("show"));
             game.Login();
             game.Run("click VfxButton");
             Assert.All(camera.VFXs, fx => Assert.False(fx.enabled));
@@ -458,18 +453,16 @@ public class JobTests
     {
         using (var game = new GameScene())
         {
-            MaskableText notes = game.Builder.notes;
-            Text text = notes.displayText;
-            notes.SetText(new[] { "a", "b", "c" });
-            Assert.Equal("a\nb\nc\n", text.text);
-            notes.SetText(Enumerable.Range(0, 100).Select(i => "line " + i).ToArray());
-            notes.scrollRect.verticalNormalizedPosition = 1;
-            Assert.StartsWith("line 0\nline 1\n", text.text);
-            Assert.DoesNotContain("line 50\n", text.text);
-            notes.scrollRect.verticalNormalizedPosition = 0;
-            Assert.EndsWith("line 98\nline 99\n", text.text);
-            Assert.DoesNotContain("line 50\n", text.text);
+            Text text = game.Find<Text>("NotesText");
+            Assert.StartsWith("readme.txt\n\nclick NAME", text.text);
+            Assert.DoesNotContain("click LogLogo", text.text);
+            game.Run("scroll Notes 0");
+            Assert.EndsWith("click LogLogo\nshow\n", text.text);
+            Assert.DoesNotContain("readme.txt", text.text);
             Assert.InRange(Play.Count(text.text, "\n"), 30, 40);
+            game.Run("scroll Notes 1");
+            Assert.StartsWith("readme.txt\n", text.text);
+            Assert.Contains("readme.txt", game.Run("show"));
             Assert.Empty(Engine.Exceptions);
         }
     }
@@ -479,18 +472,18 @@ public class JobTests
     {
         using (var game = new GameScene())
         {
-            Assert.Equal(5 * 16f / 9f - 1, game.Commands.Find("Edge").transform.position.x, 3);
-            Transform spinner = game.Commands.Find("Spinner").transform;
-            float angle = spinner.eulerAngles.z;
+            Assert.Contains("Edge: anchored at (7.89, 0.00)\n", game.Run("show"));
+            var spinner = new Regex(@"Spinner: rotation (\d+)\n");
+            int angle = int.Parse(spinner.Match(game.Run("show")).Groups[1].Value);
             game.Run("wait 0.02");
-            Assert.Equal(2f, (angle - spinner.eulerAngles.z + 360) % 360, 3);
+            Assert.Equal(2, (angle - int.Parse(spinner.Match(game.Run("show")).Groups[1].Value) + 360) % 360);
 
             game.Run("key S");
-            Assert.Matches(new Regex(@"^~/Desktop/s\d{1,2}\.png$"), ScreenCapture.lastPath);
+            Assert.Matches(new Regex(@"Managers: screenshot ~/Desktop/s\d{1,2}\.png, scene 0\n"), game.Run("show"));
             game.Run("key RightArrow");
-            Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+            Assert.Contains(", scene 1\n", game.Run("show"));
             game.Run("key RightArrow");
-            Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+            Assert.Contains(", scene 2\n", game.Run("show"));
             Assert.Empty(Engine.Exceptions);
         }
     }
