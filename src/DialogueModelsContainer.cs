@@ -27,7 +27,7 @@ public static class DialogueModelsContainer
     private static Dictionary<string, DialogueModel> dialogues;
     /// <summary>
     /// CharacterModels hold translated names, and texts may be terms, so the models are rebuilt when the
-/// language changes.
+    /// language changes.
     /// </summary>
     private static string modelsLanguage;
 

@@ -66,9 +66,9 @@ public class MessageItemAudio : AMessageItem
 	{
 		this.paused = false;
 		// Whether background music was playing is read as playing starts, so it can be swapped back.
+		this.bgMusicWasActive = SoundController.Instance.MusicActive();
 		// SwitchMusic toggles, so Play and Pause must alternate; the paused flag prevents a double
 		// toggle.
-		this.bgMusicWasActive = SoundController.Instance.MusicActive();
 		if (this.bgMusicWasActive)
 		{
 			SoundController.Instance.SwitchMusic();
