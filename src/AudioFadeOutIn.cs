@@ -49,8 +49,8 @@ public class AudioFadeOutIn : MonoBehaviour {
 	void Update () {
         _timer += Time.deltaTime;
         // The ramp down to 0 starts fadeOutDuration seconds before the pitched clip ends, but it
-        // lasts fadeInDuration.
-        if (!_fading && _timer > _source.duration - fadeOutDuration)
+        // lasts fadeInDuration; once it is done the source stays silent until the next Play.
+        if (!_fading && !(_t == 1 && _toVolume == 0) && _timer > _source.duration - fadeOutDuration)
         {
             StartFadeIn();
         }

@@ -14,6 +14,7 @@ public class AudioFader : MonoBehaviour {
         m_source = source;
         m_duration = duration;
         m_from = source.volume;
+        m_t = 0;
         m_fading = true;
     }
 

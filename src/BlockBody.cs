@@ -72,19 +72,18 @@ public class BlockBody : MonoBehaviour {
     }
 
     public void SwitchChain(bool chain) {
-        // The plain dot follows the chain flag, and SwitchRotate then overrides it, so call order
-        // decides what shows.
+        // The plain dot shows only when neither the chain dot nor the rotate dot does.
         chainIcon.enabled = dotChain.enabled = chain;
         chainIcon.sprite = SettingsManager.settings.chainIcon;
 
-        dot.enabled = chain;
+        dot.enabled = !chain && !dotRotate.enabled;
     }
 
     public void SwitchRotate(bool rotate) {
         rotateClickGO.SetActive(rotate);
         rotateIcon.enabled = dotRotate.enabled = rotate;
 
-        dot.enabled = !rotate;
+        dot.enabled = !rotate && !dotChain.enabled;
     }
 
     private void SwitchDot(bool turnedOn) {

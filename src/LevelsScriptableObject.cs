@@ -47,9 +47,8 @@ public class LevelsScriptableObject : ScriptableObject
         List<LevelController> levels = new List<LevelController>();
         for (int i = 0; i < Levels.Length; i++)
         {
-            // Substring match on the name, so chapter 1 also matches names containing "11_" or
-            // "21_".
-            if (Levels[i].name.Contains(chapter + "_"))
+            // Names read "level_<chapter>_<number>", so chapter 1 matches "_1_" and not "_11_".
+            if (Levels[i].name.Contains("_" + chapter + "_"))
             {
                 levels.Add(Levels[i]);
             }

@@ -35,8 +35,8 @@ internal class MessageItemDownload : AMessageItem
 	}
 
 	/// <summary>
-	/// Returns the sum of the random delays, so the caller waits exactly as long as the progress
-	/// coroutine runs.
+	/// Returns the sum of the delays the progress coroutine waits (all but the first), so the caller
+	/// waits exactly as long as it runs.
 	/// </summary>
 	public float StartDownload(string charName)
 	{
@@ -50,7 +50,7 @@ internal class MessageItemDownload : AMessageItem
 		float[] randomizedDelays = this.getRandomizedDelays(this.progressImages.Length, this.downloadDuration);
 		this._downloadIE = this.DownloadIE(randomizedDelays, this.filename, charName);
 		base.StartCoroutine(this._downloadIE);
-		return randomizedDelays.Sum();
+		return randomizedDelays.Sum() - randomizedDelays[0];
 	}
 
 	private IEnumerator DownloadIE(float[] delays, string fileName, string charName)

@@ -14,8 +14,8 @@ public class NewBehaviourScript : MonoBehaviour {
 	void Update () {
         if(Input.GetKeyDown(KeyCode.RightArrow))
         {
-            i++;
-            // Once the index goes past the last scene in the build, LoadScene fails.
+            // Past the last scene in the build, the index wraps round to the first.
+            i = (i + 1) % SceneManager.sceneCountInBuildSettings;
             SceneManager.LoadScene(i);
         }
 	}

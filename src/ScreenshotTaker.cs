@@ -17,7 +17,7 @@ public class ScreenshotTaker : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.S))
         {
             // Random 0-99 suffix, so file names can repeat and replace earlier shots.
-            ScreenCapture.CaptureScreenshot("~/Desktop/" + "s" + Random.Range(0,100).ToString() + ".png");
+            ScreenCapture.CaptureScreenshot(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile) + "/Desktop/" + "s" + Random.Range(0,100).ToString() + ".png");
         }
 	}
 }

@@ -227,7 +227,15 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         internal static int activeScene;
-        public static void LoadScene(int sceneBuildIndex) { activeScene = sceneBuildIndex; }
+        /// <summary>The scenes in the build: the host's scene and one more, so there is a next one to load.</summary>
+        public static int sceneCountInBuildSettings = 2;
+
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= sceneCountInBuildSettings)
+                throw new ArgumentException("Scene with build index " + sceneBuildIndex + " is not in the build");
+            activeScene = sceneBuildIndex;
+        }
         public static Scene GetActiveScene() { return new Scene { buildIndex = activeScene }; }
     }
 }

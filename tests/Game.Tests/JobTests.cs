@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Steamworks;
 using UnityEngine;
@@ -127,6 +128,11 @@ public class JobTests
             game.Run("click Chapter1");
             Assert.Equal(0, game.Commands.Find("Windows").transform.childCount);
             Assert.Equal("chapterButtonLocked", Play.Sprite(game, "Chapter1"));
+            // A chapter 11 level stays out of chapter 1's folder.
+            var level11 = new GameObject("level_11_0");
+            level11.SetActive(false);
+            level11.AddComponent<LevelController>().displayName = "file_11_0.txt";
+            SettingsManager.levels.SetNewLevels(SettingsManager.levels.GetLevelPrefabs().Select(l => l.gameObject).Append(level11).ToArray());
 
             game.Run(Play.ElisaAndCode);
             Assert.True(ProgressManager.IsChapterUnlocked(1));
@@ -136,6 +142,7 @@ public class JobTests
             Assert.NotNull(Play.Window(game, "chapter_1"));
             Assert.Equal("levelButtonLocked", Play.Sprite(game, "file_1_0.txt"));
             Assert.Equal("levelButtonLocked", Play.Sprite(game, "file_1_1.txt"));
+            Assert.Null(game.Commands.Find("file_11_0.txt"));
             Assert.Equal("chapterButtonUnlocked", Play.Sprite(game, "Chapter1"));
             Assert.Equal("chapterButtonLocked", Play.Sprite(game, "Chapter2"));
 
@@ -345,10 +352,12 @@ public class JobTests
             Assert.InRange(sounds.crash.volume, 0.2f, 0.6f);
             game.Run("wait 0.1");
             Assert.Equal(1f, sounds.crash.volume);
-            // Ramping down again for the last fadeOutDuration of the clip.
-            game.Run("wait 1.83");
+            // Ramping down again for the last fadeOutDuration of the clip, and silent once down.
+            game.Run("wait 1.78");
+            Assert.InRange(sounds.crash.volume, 0.3f, 0.7f);
+            game.Run("wait 0.05");
             Assert.True(sounds.crash._source.isPlaying);
-            Assert.InRange(sounds.crash.volume, 0f, 0.7f);
+            Assert.Equal(0f, sounds.crash.volume);
             Assert.Empty(Engine.Exceptions);
         }
     }
@@ -463,6 +472,9 @@ public class JobTests
             game.Run("scroll Notes 1");
             Assert.StartsWith("readme.txt\n", text.text);
             Assert.Contains("readme.txt", game.Run("show"));
+            // A text shorter than the viewport is drawn whole, in place of the height probe.
+            game.Builder.notes.SetText(new[] { "a", "b" });
+            Assert.Equal("a\nb\n", text.text);
             Assert.Empty(Engine.Exceptions);
         }
     }
@@ -479,11 +491,14 @@ public class JobTests
             Assert.Equal(2, (angle - int.Parse(spinner.Match(game.Run("show")).Groups[1].Value) + 360) % 360);
 
             game.Run("key S");
-            Assert.Matches(new Regex(@"Managers: screenshot ~/Desktop/s\d{1,2}\.png, scene 0\n"), game.Run("show"));
+            // The shot goes to the Desktop folder in the user's home.
+            string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+            Assert.Matches(new Regex(@"Managers: screenshot " + Regex.Escape(home) + @"/Desktop/s\d{1,2}\.png, scene 0\n"), game.Run("show"));
             game.Run("key RightArrow");
             Assert.Contains(", scene 1\n", game.Run("show"));
+            // The last scene in the build wraps round to the first.
             game.Run("key RightArrow");
-            Assert.Contains(", scene 2\n", game.Run("show"));
+            Assert.Contains(", scene 0\n", game.Run("show"));
             Assert.Empty(Engine.Exceptions);
         }
     }
