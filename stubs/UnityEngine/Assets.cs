@@ -228,7 +228,7 @@ namespace UnityEngine.SceneManagement
     {
         internal static int activeScene;
         /// <summary>The scenes in the build: the host's scene and one more, so there is a next one to load.</summary>
-        public static int sceneCountInBuildSettings = 2;
+        public static int sceneCountInBuildSettings { get { return 2; } }
 
         public static void LoadScene(int sceneBuildIndex)
         {
